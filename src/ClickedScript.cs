@@ -22,7 +22,6 @@ public class ClickedScript : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		side = 0;
 		average = Vector3.zero;
 	}
 

@@ -13,10 +13,10 @@ public class PulseScript : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Decay can leave pulse negative; clamping restores zero.
+		// Taps can push pulse past 0.75; clamping caps the zoom.
 		pulse = Mathf.Clamp(pulse, 0, 0.75f);
 		camera.orthographicSize = size - pulse;
-		pulse -= Time.deltaTime * speed;
+		pulse = Mathf.Clamp(pulse - Time.deltaTime * speed, 0, 0.75f);
 	}
 	
 	public void AddPulse(float p)
