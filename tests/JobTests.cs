@@ -357,7 +357,7 @@ public class JobTests {
 	public void AchievementsUnlockOnlyOnTheRightSideOfEachThreshold()
 	{
 		scene.Run( 1 );
-		void Check( string kind, int score, int[] thresholds, Func<int, bool> unlocked )
+		void Check( string kind, int[] thresholds, Func<int, bool> unlocked )
 		{
 			reported.Clear();
 			scene.game.SendMessage( "ReportScore" );
@@ -367,13 +367,13 @@ public class JobTests {
 		foreach (int score in new[] { 49, 50, 99, 100, 149, 150 })
 		{
 			variables.GetFsmInt( "score" ).Value = score;
-			Check( "TIMED", score, new[] { 50, 100, 150 }, t => score >= t );
+			Check( "TIMED", new[] { 50, 100, 150 }, t => score >= t );
 		}
 		variables.GetFsmBool( "timedGame" ).Value = false;
 		foreach (int hundredths in new[] { 2001, 2000, 1501, 1500, 1001, 1000 })
 		{
 			variables.GetFsmFloat( "timer" ).Value = hundredths / 100f;
-			Check( "CLASSIC", hundredths, new[] { 2000, 1500, 1000 }, t => hundredths <= t );
+			Check( "CLASSIC", new[] { 2000, 1500, 1000 }, t => hundredths <= t );
 		}
 	}
 }
