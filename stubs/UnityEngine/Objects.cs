@@ -152,18 +152,18 @@ namespace UnityEngine {
 			Input.EndFrame();
 		}
 
-		static MonoBehaviour[] Scripts() => objects.Where( o => o.activeSelf ).SelectMany( o => o.GetComponents<MonoBehaviour>() ).ToArray();
+		static T[] Active<T>() => objects.Where( o => o.activeSelf ).SelectMany( o => o.GetComponents<T>() ).ToArray();
 
 		public static void Frame( float deltaTime )
 		{
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
-			foreach (AudioSource a in objects.Where( o => o.activeSelf ).SelectMany( o => o.GetComponents<AudioSource>() ))
+			foreach (AudioSource a in Active<AudioSource>())
 				if (a.isPlaying) a.time += deltaTime * a.pitch;
-			foreach (MonoBehaviour b in Scripts())
+			foreach (MonoBehaviour b in Active<MonoBehaviour>())
 				if (!b.started && b.gameObject.activeSelf) { b.started = true; b.Call( "Start" ); }
 			foreach (string pass in new[] { "Update", "OnGUI" })
-				foreach (MonoBehaviour b in Scripts())
+				foreach (MonoBehaviour b in Active<MonoBehaviour>())
 					if (b.started && b.gameObject.activeSelf) b.Call( pass );
 			foreach (var i in invokes.Where( i => i.time <= Time.time ).ToList())
 			{
