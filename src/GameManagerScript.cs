@@ -226,6 +226,8 @@ public class GameManagerScript : MonoBehaviour {
 			if (currentGate >= 0)
 			{
 				targetObstacle = constructor.GetComponent<ConstructorScript>().obstacles[ currentGate % gates ];
+			} else {
+				targetObstacle = null;
 			}
 
 			if ( targetObstacle != null && targetObstacle.GetComponent< ObstacleScript >().column == _side)

@@ -72,7 +72,7 @@ public class ObstacleScript : MonoBehaviour {
 		var p3 = Quaternion.Euler(0, Mathf.Min(360, 360f/sides * (column+1)), 0) * (Vector3.right * ((radius + 0.9f) - gate));
 		vertices.Add (p3);
 		normals.Add (Vector3.up);
-		uv.Add (new Vector2(0f, 0));	
+		uv.Add (new Vector2(0.5f, 0.5f));	
 
 		// Two triangles sharing edge 1-2 cover the quad; their winding order decides which face is
 		// drawn.

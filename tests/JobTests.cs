@@ -301,9 +301,13 @@ public class JobTests {
 	public void TapScoresNothingOutsideAPlayStateAndMissesWithNoCurrentGate()
 	{
 		StartRound();
+		TapSlice( scene.Gates[ 0 ].column );
+		fsm.events.Clear();
 		fsm.ActiveStateName = "Paused";
 		TapSlice( scene.Gates[ 0 ].column );
 		Assert.Empty( fsm.events );
+		// The next round's gate 0 is the one the last round's tap hit, but no gate is current yet.
+		scene.game.SendMessage( "NewGame" );
 		fsm.ActiveStateName = "New Game";
 		variables.GetFsmInt( "currentGate" ).Value = -1;
 		scene.Run( 1 );
