@@ -10,12 +10,12 @@ public class PlayerScript : MonoBehaviour {
     }
     
 	void Update () {
-        int treffer = 0;
+        int direction = 0;
         if (Input.touchCount > 0) {
             // The newest touch decides the direction, so a later finger overrides an earlier one.
-            Touch firstTouch = Input.touches[Input.touchCount - 1];
-            if (firstTouch.position.x < Screen.width / 2) treffer = -1; else treffer = 1;
-            yaw += treffer * speed * Time.deltaTime;
+            Touch newestTouch = Input.touches[Input.touchCount - 1];
+            if (newestTouch.position.x < Screen.width / 2) direction = -1; else direction = 1;
+            yaw += direction * speed * Time.deltaTime;
         }
             else
         {
