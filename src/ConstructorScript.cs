@@ -13,7 +13,7 @@ public class ConstructorScript : MonoBehaviour {
 	int maxObstacles;
 
 	GameObject gameManager;
-	PlayMakerFSM FSMgame;
+	PlayMakerFSM gameFSM;
 
 	int obstacleNumber;
 
@@ -27,7 +27,7 @@ public class ConstructorScript : MonoBehaviour {
 		obstacles = new List<GameObject>();
 
 		gameManager = GameObject.FindGameObjectWithTag( "GameController" );
-		FSMgame = PlayMakerFSM.FindFsmOnGameObject( gameManager, "FSM_Game" );
+		gameFSM = PlayMakerFSM.FindFsmOnGameObject( gameManager, "FSM_Game" );
 
 		while (obstacles.Count < obstacleCount)
 		{
@@ -41,7 +41,7 @@ public class ConstructorScript : MonoBehaviour {
 	{
 		obstacleNumber = 0;
 
-		maxObstacles = FSMgame.FsmVariables.GetFsmInt( "maxGates" ).Value;
+		maxObstacles = gameFSM.FsmVariables.GetFsmInt( "maxGates" ).Value;
 
 		foreach ( GameObject _g in obstacles )
 		{
@@ -51,7 +51,7 @@ public class ConstructorScript : MonoBehaviour {
 			_g.transform.rotation = transform.rotation;
 			// Gives radii 1, 2, 3… in pool order. obstacleNumber ends equal to the pool size, so
 			// Update carries on numbering from there.
-			_g.GetComponent< ObstacleScript >().radius = obstacleNumber += 1;
+			_g.GetComponent< ObstacleScript >().radius = ++obstacleNumber;
 			_g.SetActive( true );
 		}
 	}
@@ -92,7 +92,7 @@ public class ConstructorScript : MonoBehaviour {
 
 					// Once the count passes maxGates outside endless mode, reused gates stay
 					// inactive until the next NewGame.
-					if (obstacleNumber <= maxObstacles || FSMgame.FsmVariables.GetFsmBool("endless").Value)
+					if (obstacleNumber <= maxObstacles || gameFSM.FsmVariables.GetFsmBool("endless").Value)
 					{
 						_ob.GetComponent< ObstacleScript >().column = Random.Range( 0, Mathf.CeilToInt( GameManagerScript.sides ) );
 
