@@ -88,9 +88,9 @@ public class GameManagerScript : MonoBehaviour {
 
 		while (clickedSides.Count < maxClickedObjects)
 		{
-			GameObject clickedside = (GameObject)Instantiate( clickedSide );
+			GameObject newClickedSide = (GameObject)Instantiate( clickedSide );
 
-			clickedSides.Add( clickedside );
+			clickedSides.Add( newClickedSide );
 		}
 
 		mainCamera = GameObject.FindGameObjectWithTag( "MainCamera" );
@@ -103,9 +103,7 @@ public class GameManagerScript : MonoBehaviour {
 
 		plane = new Plane( Vector3.up, Vector3.zero );
 
-		TextAsset asset = songData;
-
-		JSONObject jsonObj = new JSONObject( asset.ToString(), 0 - 2 ); //-2 for depth for performance
+		JSONObject jsonObj = new JSONObject( songData.ToString(), -2 ); //-2 for depth for performance
 		
 		JSONObject response = jsonObj.GetField( "response" );
 		JSONObject track = response.GetField( "track" );
@@ -146,7 +144,7 @@ public class GameManagerScript : MonoBehaviour {
 		{
 			// Colours advance at 1 + currentGate/2 times normal speed, capped at 16. At gate 6
 			// each colour lasts 0.25 s.
-			colorTimer -= Time.deltaTime * Mathf.Clamp( 1 + ( (float)( currentGate ) / 2f ), 1f, 16f );
+			colorTimer -= Time.deltaTime * Mathf.Clamp( 1 + ( currentGate / 2f ), 1f, 16f );
 			float lerp = ( colorDuration - colorTimer ) / colorDuration;
 			currentColor = Color.Lerp( colors[ colorIndex ], colors[ ( colorIndex + 1 ) % colors.Count ], lerp );
 			harmonicColor = Color.Lerp( colors[ ( colorIndex + 3 ) % colors.Count ], colors[ ( colorIndex + 4 ) % colors.Count ], lerp );
