@@ -98,8 +98,8 @@ public class ClickedScript : MonoBehaviour {
 		normals.Add( Vector3.up );
 		uv.Add( new Vector2( 0.5f, 0f ) );
 
-		int[] array = new int[ 3 ]{ vertexCount, vertexCount + 1, vertexCount + 2 };
-		triangles.AddRange( new List<int>( array ) );
+		int[] indices = { vertexCount, vertexCount + 1, vertexCount + 2 };
+		triangles.AddRange( indices );
 
 		mesh.vertices = vertices.ToArray();
 		mesh.normals = normals.ToArray();

@@ -97,8 +97,8 @@ public class HexagonScript : MonoBehaviour {
 			normals.Add( Vector3.up );
 			uv.Add( new Vector2( 0.5f + tempUV.x, 0f + tempUV.y ) );
 
-			int[] array = new int[ 3 ]{ vertexCount, vertexCount + 1, vertexCount + 2 };
-		triangles.AddRange( new List<int>( array ) );
+			int[] indices = { vertexCount, vertexCount + 1, vertexCount + 2 };
+			triangles.AddRange( indices );
 
 		}
 

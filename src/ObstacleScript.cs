@@ -77,7 +77,7 @@ public class ObstacleScript : MonoBehaviour {
 		// Two triangles sharing edge 1-2 cover the quad; their winding order decides which face is
 		// drawn.
 		int[] indices = { 0, 2, 1, 3, 1, 2 };
-		triangles.AddRange (new List<int> (indices));
+		triangles.AddRange (indices);
 
 		mesh.vertices = vertices.ToArray();
 		mesh.normals = normals.ToArray();
