@@ -1,4 +1,4 @@
-// One test a job of ../shared/JOBS.md, then the rules they rest on, each through the example's
+// One test for each thing the game does, then the rules those rest on, each through the example's
 // scene. The engine's state is static, so they all stay in this one class, which runs one at a time.
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
-public class JobTests {
+public class GameTests {
 	Scene scene = new Scene();
 	PlayMakerFSM fsm => scene.fsm;
 	FsmVariables variables => scene.fsm.FsmVariables;
