@@ -27,7 +27,7 @@ public class LeaderboardScript : MonoBehaviour {
 				string leaderboard = leaderboards[0];
 				float currentClassicHigh = PlayerPrefs.GetFloat ("classicHigh");
 				if (currentClassicHigh > 0.01f) {
-					// Stored as hundredths of a second, so a best of 12.345 s is reported as 1235.
+					// Stored as hundredths of a second, so a best of 12.34 s is reported as 1234.
 					long score = Mathf.RoundToInt (currentClassicHigh * 100);
 					Social.ReportScore (score, leaderboard, success => {
 						Debug.Log (success ? "Reported high score successfully"+score : "Failed to report high score");

@@ -124,7 +124,7 @@ public class ObstacleScript : MonoBehaviour {
 		gameObject.GetComponent<MeshFilter> ().mesh = mesh;
 
         if (hit) {
-            // Shrinks about 4 percent per frame at 60 fps until Complete hides it.
+            // Shrinks about 7 percent per frame at 60 fps until Complete hides it.
             transform.localScale *= 1f - 4f * Time.deltaTime;
         }
         else {
